@@ -140,7 +140,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 
 		// Utility, aka RTTI, to find components
 		//
-		public override Torrimex.Navsuite.UICanvas.InteractionHandlers.InteractionHandler Get(Type type)
+		public override Torrimex.Navsuite.UICanvas.InteractionHandler Get(Type type)
 		{
 			for( int i = 0; i < _Handlers.Length; i++)
             {

@@ -13,6 +13,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 		Moving,
 		Selected,
 		Edited,
+		OwnHighlight,	// the moving shape is under the mouse itself
         Snap  // only used to delete vertices near shape verts
 	};
 

@@ -52,6 +52,7 @@ namespace Torrimex.Navsuite.UICanvas
         Standard,	// Create new graphics context and draw background
         Shrink,	    // Create new graphics context for center only
         Extend,	    // Create new graphics context for border & don't draw background
+        Free,		// Follow the cursor, canvas aspect not kept
         Center		// Pass existing graphics context, no background
     };
 

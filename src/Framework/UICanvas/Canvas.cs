@@ -250,7 +250,7 @@ public class Canvas : System.Windows.Forms.UserControl
 					_Layers[i]= _Layers[i+1];
 				if( del != null )
 					del.Clear();
-				_Layers[j]= null;
+				_Layers[_Top+1]= null;
 				return;
 				}
 		}

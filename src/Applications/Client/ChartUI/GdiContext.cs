@@ -398,6 +398,12 @@ public abstract class GdiContext: IGlobeContext, IGraphicsSettings
 		set	{ _Size= value; }
 		}
 
+	public Canvas Canvas
+		{
+		get	{ return _Canvas; }
+		set	{ _Canvas= value; }
+		}
+
 	public virtual GlobePoint Cursor() 
 		{
 		Point p= _Canvas.PointToClient(System.Windows.Forms.Cursor.Position);

@@ -3,7 +3,7 @@ using System.Collections;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Geo;
 using System.Diagnostics;
-using Torrimex.Navsuite.Utilities.SingletonManagement;
+using Torrimex.Navsuite.SingletonManagement;
 using Torrimex.Navsuite.Logging;
 
 namespace Torrimex.Navsuite.UICanvas
@@ -291,7 +291,7 @@ namespace Torrimex.Navsuite.UICanvas
 				int index = _Shapes.Count;
 				IShape nearestShape = null;
 				double minDistance = double.MaxValue;
-				IGlobeCalc calc = GlobeCalc.Instance(Curve.Rhumb);
+				IGlobeCalc calc = GlobeCalc.Instance(Curve.RhumbLine);
 				while (index-- > 0)
 				{
 					IShape s = (IShape)_Shapes[index];
