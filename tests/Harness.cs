@@ -1,9 +1,8 @@
 using System;
 using System.Collections;
-using System.Collections.Specialized;
-using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -104,17 +103,22 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         /// <summary>
-        /// Sets an appSettings value for the rest of the test; returns the value it had.
+        /// Runs the check in a host of its own whose config file is Unconfigured.config.
         /// </summary>
-        public static string SetSetting(string key, string value)
+        public static void Unconfigured(CrossAppDomainDelegate check)
         {
-            NameValueCollection settings = ConfigurationManager.AppSettings;
-            PropertyInfo readOnly = typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
-            string old = settings[key];
-            readOnly.SetValue(settings, false, null);
-            settings[key] = value;
-            readOnly.SetValue(settings, true, null);
-            return old;
+            AppDomainSetup setup = new AppDomainSetup();
+            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+            setup.ConfigurationFile = Path.Combine(setup.ApplicationBase, "Unconfigured.config");
+            AppDomain host = AppDomain.CreateDomain("Unconfigured", null, setup);
+            try
+            {
+                host.DoCallBack(check);
+            }
+            finally
+            {
+                AppDomain.Unload(host);
+            }
         }
 
         /// <summary>
