@@ -8,18 +8,10 @@ namespace Torrimex.Navsuite.UICanvas.Tests
 {
     public class CanvasTests
     {
-        private static readonly GlobePoint Here = new GlobePoint(52.0, 4.0);
-
-        private static void Near(GlobePoint expected, GlobePoint actual)
-        {
-            Assert.Equal(expected.Lat, actual.Lat, 9);
-            Assert.Equal(expected.Lon, actual.Lon, 9);
-        }
-
         [Fact]
         public void Job14_ZoomFrame()
         {
-            ChartCanvas canvas = Harness.Chart(400, 200, Here);
+            ChartCanvas canvas = Harness.Chart(400, 200, Harness.Here);
             GlobePoint frameCenter = canvas.GetContext().ToGlobe(new Point(200, 75));
             Frame frame = new Frame(canvas, FrameMode.Free);
             FrameFinishedEventArgs finished = null;
@@ -39,7 +31,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
 
             canvas.Zoom(frame);
             Assert.Equal(40.0, canvas.MapScale, 9);
-            Near(frameCenter, canvas.Center);
+            Harness.Near(frameCenter, canvas.Center);
 
             frame.Start(150, 50);
             frame.To(250, 100);
@@ -133,14 +125,14 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             ChartCanvas.CreatePalette();
             UpdatingCanvas canvas = new UpdatingCanvas();
             canvas.Size = new Size(200, 200);
-            canvas.SetView(20, Here, Angle.Rad(1));
+            canvas.SetView(20, Harness.Here, Angle.Rad(1));
             Assert.Equal(20.0, canvas.MapScale);
             Assert.Equal(1.0, canvas.Azimuth.InRad);
 
             GlobePoint zoomPoint = canvas.GetContext().ToGlobe(new Point(150, 100));
             canvas.Zoom(2, new Point(150, 100));
             Assert.Equal(10.0, canvas.MapScale, 9);
-            Near(zoomPoint, canvas.Center);
+            Harness.Near(zoomPoint, canvas.Center);
 
             using (TraceCapture trace = new TraceCapture())
             {

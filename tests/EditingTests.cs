@@ -10,8 +10,6 @@ namespace Torrimex.Navsuite.UICanvas.Tests
 {
     public class EditingTests
     {
-        private static readonly GlobePoint Here = new GlobePoint(52.0, 4.0);
-
         /// <summary>
         /// A caller's shape handler that logs the aspects called.
         /// </summary>
@@ -44,7 +42,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         // Shapes a at (100, 100), b at (150, 100) and c over it at (150, 103), on a picker's canvas
         private static Picker Setup(out Canvas canvas, out RecordingShape a, out RecordingShape b, out RecordingShape c)
         {
-            canvas = Harness.Chart(200, 200, Here);
+            canvas = Harness.Chart(200, 200, Harness.Here);
             IGlobeContext g = canvas.GetContext();
             IList log = new ArrayList();
             a = new RecordingShape("a", log, g.ToGlobe(new Point(100, 100)));

@@ -9,7 +9,6 @@ namespace Torrimex.Navsuite.UICanvas.Tests
 {
     public class GeoTests
     {
-        private static readonly GlobePoint Here = new GlobePoint(52.0, 4.0);
         private static readonly Curve[] Curves = new Curve[] { Curve.RhumbLine, Curve.GreatCircle, Curve.NationalGrid };
 
         private static double Degrees(Angle angle)
@@ -17,18 +16,12 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             return angle.InRad * 180 / Math.PI;
         }
 
-        private static void Near(GlobePoint expected, GlobePoint actual)
-        {
-            Assert.Equal(expected.Lat, actual.Lat, 6);
-            Assert.Equal(expected.Lon, actual.Lon, 6);
-        }
-
         private static GdiSmallAreaContext Context(Bitmap bitmap, Canvas canvas)
         {
             GdiSmallAreaContext context = new GdiSmallAreaContext(Graphics.FromImage(bitmap));
             context.Graphics.Clear(Color.White);
             context.Size = bitmap.Size;
-            context.Center = Here;
+            context.Center = Harness.Here;
             context.MetersPerPixel = 10;
             context.Canvas = canvas;
             return context;
@@ -39,14 +32,14 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         {
             GdiSmallAreaContext context = Context(new Bitmap(400, 300), null);
             IGlobeCalc grid = GlobeCalc.Instance(Curve.NationalGrid);
-            GlobePoint north = grid.Travel(Here, Angle.Zero, Distance.KM(1));
-            GlobePoint east = grid.Travel(Here, Angle.Rad(Math.PI / 2), Distance.KM(1));
+            GlobePoint north = grid.Travel(Harness.Here, Angle.Zero, Distance.KM(1));
+            GlobePoint east = grid.Travel(Harness.Here, Angle.Rad(Math.PI / 2), Distance.KM(1));
 
-            Assert.Equal(new Point(200, 150), context.ToDev(Here));
+            Assert.Equal(new Point(200, 150), context.ToDev(Harness.Here));
             Assert.Equal(new Point(200, 50), context.ToDev(north));
             Assert.Equal(new Point(300, 150), context.ToDev(east));
-            Assert.Equal(100, context.LatPixels(Here, Distance.KM(1)));
-            Assert.Equal(100, context.LonPixels(Here, Distance.KM(1)));
+            Assert.Equal(100, context.LatPixels(Harness.Here, Distance.KM(1)));
+            Assert.Equal(100, context.LonPixels(Harness.Here, Distance.KM(1)));
             GlobePoint back = context.ToGlobe(new Point(123, 45));
             Assert.Equal(new Point(123, 45), context.ToDev(back));
 
@@ -59,16 +52,16 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         [Fact]
         public void Job06_GdiDrawing()
         {
-            ChartCanvas canvas = Harness.Chart(400, 300, Here);
+            ChartCanvas canvas = Harness.Chart(400, 300, Harness.Here);
             Bitmap bitmap = new Bitmap(400, 300);
             GdiSmallAreaContext g = Context(bitmap, canvas);
 
-            g.DrawLine(Here, Angle.Zero, Distance.Meters(1000));
+            g.DrawLine(Harness.Here, Angle.Zero, Distance.Meters(1000));
             g.DrawLine(g.ToGlobe(new Point(20, 280)), g.ToGlobe(new Point(180, 280)), 3);
             g.DrawCross(new Point(50, 250), 5, false);
             g.DrawCross(new Point(350, 250), 5, true);
             g.DrawCircle(new Point(100, 100), 20);
-            g.DrawCircle(Here, Distance.Meters(1200));
+            g.DrawCircle(Harness.Here, Distance.Meters(1200));
             g.DrawCircle(g.ToGlobe(new Point(300, 250)), g.ToGlobe(new Point(330, 250)));
             g.DrawPoint(g.ToGlobe(new Point(20, 20)));
             g.Brush = g.GetSharedBrush(ChartCanvas.SnapColor);
@@ -117,8 +110,8 @@ namespace Torrimex.Navsuite.UICanvas.Tests
                 g.Curve = Curve.GreatCircle;
                 g.Arrow = new ArrowParam();
 
-                g.DrawLine(Here, g.ToGlobe(new Point(300, 150)), 0);
-                g.DrawCircle(Here, Distance.NM(120));
+                g.DrawLine(Harness.Here, g.ToGlobe(new Point(300, 150)), 0);
+                g.DrawCircle(Harness.Here, Distance.NM(120));
                 g.DrawPolygon(new GlobePoint[] { g.ToGlobe(new Point(20, 20)), g.ToGlobe(new Point(20, 280)) });
 
                 Assert.True(Harness.Inked(bitmap, 291, 146) && Harness.Inked(bitmap, 291, 154));
@@ -177,7 +170,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
                 Assert.Equal(60.0, calc.Length(new GlobePoint(10, 20), new GlobePoint(11, 20)).InNM, 6);
                 Assert.Equal(0.0, Degrees(calc.Course(new GlobePoint(10, 20), new GlobePoint(11, 20))), 6);
                 Assert.Equal(180.0, Degrees(calc.Course(new GlobePoint(11, 20), new GlobePoint(10, 20))), 6);
-                Near(new GlobePoint(11, 20), calc.Travel(new GlobePoint(10, 20), Angle.Zero, Distance.NM(60)));
+                Harness.Near(new GlobePoint(11, 20), calc.Travel(new GlobePoint(10, 20), Angle.Zero, Distance.NM(60)));
             }
         }
 
@@ -200,7 +193,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             {
                 IGlobeCalc calc = GlobeCalc.Instance(curve);
                 GlobePoint there = new GlobePoint(51.3, 6.1);
-                Near(there, calc.Travel(Here, calc.Course(Here, there), calc.Length(Here, there)));
+                Harness.Near(there, calc.Travel(Harness.Here, calc.Course(Harness.Here, there), calc.Length(Harness.Here, there)));
             }
         }
 
@@ -218,7 +211,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
                 Assert.Equal(3, inner.Length);
                 Assert.Equal(5, all.Length);
                 Assert.True(all[0].ExactlyEquals(a) && all[4].ExactlyEquals(b));
-                Near(inner[1], all[2]);
+                Harness.Near(inner[1], all[2]);
                 Assert.Equal(calc.Length(a, b).InNM / 4, calc.Length(a, inner[0]).InNM, 3);
                 Assert.Equal(2, calc.IntermediatePositions(a, b, -1, true).Length);
                 Assert.Empty(calc.IntermediatePositions(a, b, 0, false));
@@ -254,12 +247,12 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             PolygonFactory factory = new PolygonFactory(g);
 
             Assert.Equal(new Point[] { new Point(200, 150), new Point(200, 50) },
-                factory.ToPointArray(new GlobePoint[] { Here, g.ToGlobe(new Point(200, 50)) }));
-            Point[] circle = factory.PseudoCircle(Here, Distance.Meters(500), 4);
+                factory.ToPointArray(new GlobePoint[] { Harness.Here, g.ToGlobe(new Point(200, 50)) }));
+            Point[] circle = factory.PseudoCircle(Harness.Here, Distance.Meters(500), 4);
             Assert.Equal(new Point[] { new Point(200, 100), new Point(250, 150), new Point(200, 200), new Point(150, 150) }, circle);
 
             // Edges of 550, 604 and 250 m get 5, 6 and 2 positions
-            GlobePoint[] refined = factory.RefinePolygon(new GlobePoint[] { Here, g.ToGlobe(new Point(255, 150)), g.ToGlobe(new Point(200, 175)) });
+            GlobePoint[] refined = factory.RefinePolygon(new GlobePoint[] { Harness.Here, g.ToGlobe(new Point(255, 150)), g.ToGlobe(new Point(200, 175)) });
             Assert.Equal(16, refined.Length);
             Assert.Equal(new Point(209, 150), g.ToDev(refined[1]));
             Assert.Equal(new Point(255, 150), g.ToDev(refined[6]));

@@ -24,6 +24,14 @@ namespace Torrimex.Navsuite.UICanvas.Tests
     /// </summary>
     public static class Harness
     {
+        public static readonly GlobePoint Here = new GlobePoint(52.0, 4.0);
+
+        public static void Near(GlobePoint expected, GlobePoint actual)
+        {
+            Assert.Equal(expected.Lat, actual.Lat, 6);
+            Assert.Equal(expected.Lon, actual.Lon, 6);
+        }
+
         /// <summary>
         /// The example's window, shown, in the given edit mode.
         /// </summary>

@@ -9,8 +9,6 @@ namespace Torrimex.Navsuite.UICanvas.Tests
 {
     public class LayerTests
     {
-        private static readonly GlobePoint Here = new GlobePoint(52.0, 4.0);
-
         private static string Names(Canvas canvas)
         {
             string names = "";
@@ -45,11 +43,11 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         public void RemovingAMiddleLayerKeepsTheLayersAboveIt()
         {
             IList log = new ArrayList();
-            ChartCanvas canvas = Harness.Chart(50, 50, Here);
+            ChartCanvas canvas = Harness.Chart(50, 50, Harness.Here);
             foreach (string name in new string[] { "a", "b", "c" })
             {
                 Layer layer = new Layer(name);
-                layer.Add(new RecordingShape(name, log, Here));
+                layer.Add(new RecordingShape(name, log, Harness.Here));
                 canvas.Add(layer);
             }
 
@@ -83,9 +81,9 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         {
             IList log = new ArrayList();
             Layer layer = new Layer("shapes");
-            RecordingShape a = new RecordingShape("a", log, Here);
-            RecordingShape b = new RecordingShape("b", log, Here);
-            Waypoint c = new Waypoint(Here);
+            RecordingShape a = new RecordingShape("a", log, Harness.Here);
+            RecordingShape b = new RecordingShape("b", log, Harness.Here);
+            Waypoint c = new Waypoint(Harness.Here);
             layer.Add(a);
             layer.Add(b);
             layer.Add(c);
@@ -127,18 +125,18 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         public void Job03_Painting()
         {
             IList log = new ArrayList();
-            ChartCanvas canvas = Harness.Chart(50, 50, Here);
+            ChartCanvas canvas = Harness.Chart(50, 50, Harness.Here);
             Layer bottom = new Layer("bottom");
-            bottom.Add(new RecordingShape("b1", log, Here));
+            bottom.Add(new RecordingShape("b1", log, Harness.Here));
             Layer hidden = new Layer("hidden");
-            hidden.Add(new RecordingShape("h1", log, Here));
+            hidden.Add(new RecordingShape("h1", log, Harness.Here));
             hidden.Enabled = false;
             Layer top = new Layer("top");
-            RecordingShape broken = new RecordingShape("t2", log, Here);
+            RecordingShape broken = new RecordingShape("t2", log, Harness.Here);
             broken.Throws = true;
-            top.Add(new RecordingShape("t1", log, Here));
+            top.Add(new RecordingShape("t1", log, Harness.Here));
             top.Add(broken);
-            top.Add(new RecordingShape("t3", log, Here));
+            top.Add(new RecordingShape("t3", log, Harness.Here));
             canvas.Add(bottom);
             canvas.Add(hidden);
             canvas.Add(top);
@@ -154,10 +152,10 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         [Fact]
         public void Job04_FindingShapes()
         {
-            ChartCanvas canvas = Harness.Chart(200, 200, Here);
+            ChartCanvas canvas = Harness.Chart(200, 200, Harness.Here);
             GlobePoint near = canvas.GetContext().ToGlobe(new Point(103, 100));
-            Waypoint low = new Waypoint(Here);
-            Waypoint under = new Waypoint(Here);
+            Waypoint low = new Waypoint(Harness.Here);
+            Waypoint under = new Waypoint(Harness.Here);
             Waypoint over = new Waypoint(near);
             Layer lower = new Layer("lower");
             lower.Add(low);
@@ -168,23 +166,23 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             canvas.Add(lower);
             canvas.Add(upper);
 
-            Assert.Equal(new object[] { over, under, low }, canvas.Find(Here));
-            Assert.Same(over, canvas.FindFirst(Here));
-            Assert.Same(under, canvas.FindNearest(Here));
+            Assert.Equal(new object[] { over, under, low }, canvas.Find(Harness.Here));
+            Assert.Same(over, canvas.FindFirst(Harness.Here));
+            Assert.Same(under, canvas.FindNearest(Harness.Here));
             Assert.Equal(3, canvas.Find(new Layer.TypeSearch(typeof(Waypoint))).Count);
             Layer found;
             Assert.IsType<OrientationRings>(canvas.FindFirst(new Layer.TypeSearch(typeof(OrientationRings)), out found));
             Assert.Same(upper, found);
             Assert.True(canvas.Contains(near));
             Assert.False(canvas.Contains(new GlobePoint(53.0, 4.0)));
-            Assert.True(canvas.InCircle(Here, 4, new Point(103, 100)));
-            Assert.False(canvas.InCircle(Here, 2, new Point(103, 100)));
+            Assert.True(canvas.InCircle(Harness.Here, 4, new Point(103, 100)));
+            Assert.False(canvas.InCircle(Harness.Here, 2, new Point(103, 100)));
 
             upper.Findable = false;
-            Assert.Equal(new object[] { low }, canvas.Find(Here));
+            Assert.Equal(new object[] { low }, canvas.Find(Harness.Here));
             lower.Enabled = false;
-            Assert.Null(canvas.FindFirst(Here));
-            Assert.Null(canvas.FindNearest(Here));
+            Assert.Null(canvas.FindFirst(Harness.Here));
+            Assert.Null(canvas.FindNearest(Harness.Here));
             Assert.Equal(3, canvas.Find(new Layer.TypeSearch(typeof(Waypoint))).Count);
         }
 
@@ -202,7 +200,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         private class Geometry : IGeometry
         {
             public void Draw(IGlobeContext g) { }
-            public bool Contains(GlobePoint pos) { return pos.ExactlyEquals(Here); }
+            public bool Contains(GlobePoint pos) { return pos.ExactlyEquals(Harness.Here); }
         }
 
         private class Buoy : VirtualShape
@@ -223,7 +221,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             layer.Draw(null);
             buoy.SetDirty();
             layer.Draw(null);
-            Assert.True(buoy.Contains(null, Here));
+            Assert.True(buoy.Contains(null, Harness.Here));
             Assert.False(buoy.Contains(null, GlobePoint.Zero));
             layer.Remove(buoy);
 

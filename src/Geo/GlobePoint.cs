@@ -63,14 +63,6 @@ namespace Torrimex.Navsuite.Geo
             return _Lat == other._Lat && _Lon == other._Lon;
         }
 
-        /// <summary>
-        /// 
-        /// </summary>
-        public override string ToString()
-        {
-            return string.Format("({0}, {1})", _Lat, _Lon);
-        }
-
         #endregion
     }
 }
