@@ -102,6 +102,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             Assert.Equal(HighlightMode.Snap, b.Highlight);
             Assert.Equal(HighlightMode.Off, c.Highlight);
 
+            Harness.Move(canvas, new Point(100, 100), MouseButtons.None);
             Harness.Down(canvas, new Point(100, 100));
             Harness.Move(canvas, new Point(104, 100), MouseButtons.Left);
             Assert.Equal(HighlightMode.OwnHighlight, a.Highlight);
@@ -206,11 +207,17 @@ namespace Torrimex.Navsuite.UICanvas.Tests
 
                 Harness.Drag(canvas, Harness.Pixel(canvas, route[0]), new Point(target.X + 3, target.Y));
                 Assert.True(route[0].Position.ExactlyEquals(route[1].Position));
+                Point pair = new Point(target.X, target.Y + 40);
+                Harness.Drag(canvas, target, pair);
+
+                form.Editor.Mode = PolylineEditMode.Append;
+                Harness.Drag(canvas, pair, new Point(650, 420));
+                Assert.True(route[0].Position.ExactlyEquals(route[1].Position));
 
                 form.Editor.Mode = PolylineEditMode.Delete;
-                Harness.Click(canvas, target);
-                Assert.Equal(1, route.Count);
-                Assert.Single(canvas.Find(new Layer.TypeSearch(typeof(Waypoint))));
+                Harness.Click(canvas, pair);
+                Assert.Equal(2, route.Count);
+                Assert.Equal(2, canvas.Find(new Layer.TypeSearch(typeof(Waypoint))).Count);
             }
         }
     }

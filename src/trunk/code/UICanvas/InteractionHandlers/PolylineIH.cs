@@ -54,6 +54,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 			{
 				_Mode = value;
 				SetCursor();
+				_MovingShapes = null;
 			}
 		}
 		/// <summary>

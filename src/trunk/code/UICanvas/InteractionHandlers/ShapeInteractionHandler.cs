@@ -325,6 +325,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 						bool ownHighlight = selfIndex != -1;
 						if (ownHighlight)
 							underMouse.RemoveAt(selfIndex);
+						_ShapesUnderMouse.Remove(MovingShape);
 
 						if (MovingShape is IFeedbackShape)
 							((IFeedbackShape)MovingShape).Highlight = ownHighlight ? 
