@@ -115,10 +115,18 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         /// </summary>
         public static void Unconfigured(CrossAppDomainDelegate check)
         {
+            InHost("Unconfigured.config", check);
+        }
+
+        /// <summary>
+        /// Runs the check in a host of its own with the given config file.
+        /// </summary>
+        public static void InHost(string configurationFile, CrossAppDomainDelegate check)
+        {
             AppDomainSetup setup = new AppDomainSetup();
             setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
-            setup.ConfigurationFile = Path.Combine(setup.ApplicationBase, "Unconfigured.config");
-            AppDomain host = AppDomain.CreateDomain("Unconfigured", null, setup);
+            setup.ConfigurationFile = Path.Combine(setup.ApplicationBase, configurationFile);
+            AppDomain host = AppDomain.CreateDomain("Host", null, setup);
             try
             {
                 host.DoCallBack(check);

@@ -100,7 +100,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             layer.Add(a);
             layer.Clear();
             Assert.Equal(0, layer.Count);
-            Assert.Equal(new object[] { "remove b", "remove a" }, log);
+            Assert.Equal(new object[] { "remove b", "remove a", "remove a" }, log);
 
             layer.Enabled = false;
             layer.Findable = false;
@@ -209,6 +209,11 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             protected override IGeometry GetGeometry() { return new Geometry(); }
         }
 
+        private class Unshaped : VirtualShape
+        {
+            public Unshaped() : base(null, "unshaped") { }
+        }
+
         [Fact]
         public void Job20_VirtualShapes()
         {
@@ -223,6 +228,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             layer.Draw(null);
             Assert.True(buoy.Contains(null, Harness.Here));
             Assert.False(buoy.Contains(null, GlobePoint.Zero));
+            Assert.False(new Unshaped().Contains(null, Harness.Here));
             layer.Remove(buoy);
 
             Assert.Equal(new object[] { "update buoy", "update buoy", "remove buoy" }, mediator.Log);

@@ -119,6 +119,22 @@ namespace Torrimex.Navsuite.UICanvas.Tests
             OP30.OP30Mapping = OP30MappingEnum.FullMouse;
             Assert.Equal("FullMouseMap.xml", Active());
             Assert.Equal(OP30MappingEnum.FullMouse, OP30.OP30Mapping);
+            Harness.InHost(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, MissingKeyMapsAreNotUsed);
+        }
+
+        private static void MissingKeyMapsAreNotUsed()
+        {
+            string folder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "NoKeyMaps")).FullName;
+            try
+            {
+                OP30.FullMouse();
+            }
+            finally
+            {
+                Environment.CurrentDirectory = folder;
+            }
+            Assert.Null(KeyMapping.Active);
         }
 
         private static void IgnoredKeypadIsLeftAlone()

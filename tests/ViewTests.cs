@@ -99,6 +99,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
                 Canvas canvas = form.Chart;
                 form.Views.Push(View("lower", new Recorder("lower", log, true)));
                 form.Views.Push(View("upper", new Recorder("upper", log, false)));
+                form.Views.Push(new AppView("bare"));
                 Point p = new Point(10, 10);
 
                 Harness.Down(canvas, p);

@@ -11,7 +11,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 	{
         #region Properties
 
-        public string TypeName { get { return "CascadingIH"; } }
+        public override string TypeName { get { return "CascadingIH"; } }
 
         #endregion
 

@@ -221,6 +221,7 @@ namespace Torrimex.Navsuite.UICanvas
             pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
 
             g.DrawEllipse(pen, r);
+            pen.Dispose();
         }
     }
 }

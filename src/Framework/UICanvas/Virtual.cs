@@ -50,7 +50,9 @@ public abstract class VirtualShape : IShape
 
 	public virtual bool Contains(IGlobeContext g, GlobePoint pos)
 		{
-		return GetGeometry().Contains(pos);
+		IGeometry geo= GetGeometry();
+
+		return geo != null && geo.Contains(pos);
 		}
 
 	public virtual string Label

@@ -90,12 +90,14 @@ namespace Torrimex.Navsuite.UICanvas
 
 				// This is a bit unusual  but I want to allow the view to use the most appropriate interaction handler
 				// So I want to loop through all views until one of them returns true.
+				// Views without a handler of their own are skipped, so each handler is tried once.
 				//
 				bool handled = false;
 				int depth = _Count;
 				while ( depth > 0 && !handled )
 				{
 					InteractionHandler ih = FindInteractionHandler(depth--);
+					while ( depth > 0 && _ViewStack[depth].InteractionHandler == null ) depth--;
 					handled = ih.MouseEnter(sender, ev);
 				}
 			}
@@ -116,6 +118,7 @@ namespace Torrimex.Navsuite.UICanvas
 				while ( depth > 0 && !handled )
 				{
 					InteractionHandler ih = FindInteractionHandler(depth--);
+					while ( depth > 0 && _ViewStack[depth].InteractionHandler == null ) depth--;
 					handled = ih.MouseLeave(sender, ev);
 				}
 				
@@ -149,6 +152,7 @@ namespace Torrimex.Navsuite.UICanvas
 				while ( depth > 0 && !handled )
 				{
 					InteractionHandler ih = FindInteractionHandler(depth--);
+					while ( depth > 0 && _ViewStack[depth].InteractionHandler == null ) depth--;
 					handled = ih.MouseMove(sender, ev);
 				}
 
@@ -177,6 +181,7 @@ namespace Torrimex.Navsuite.UICanvas
 				while ( depth > 0 && !handled )
 				{
 					InteractionHandler ih = FindInteractionHandler(depth--);
+					while ( depth > 0 && _ViewStack[depth].InteractionHandler == null ) depth--;
 					simDown = false;
 					handled = ih.MouseDown(sender, ev, ref simDown);
 				}
@@ -203,6 +208,7 @@ namespace Torrimex.Navsuite.UICanvas
 				while ( depth > 0 && !handled )
 				{
 					InteractionHandler ih = FindInteractionHandler(depth--);
+					while ( depth > 0 && _ViewStack[depth].InteractionHandler == null ) depth--;
 					handled = ih.MouseUp(sender, ev);
 				}
 
@@ -434,7 +440,7 @@ namespace Torrimex.Navsuite.UICanvas
 
 		public override string ToString()
 		{
-			return string.Format(GetType().Name + "( " + StackToString() + " )");
+			return string.Format("{0}( {1} )", GetType().Name, StackToString());
 		}
 	}
 }

@@ -216,10 +216,8 @@ public abstract class GdiContext: IGlobeContext, IGraphicsSettings
 				return;
 				}
 			}
-		else
-			{
-			DrawCircleAsPolygon(center, radius);
-			}
+
+		DrawCircleAsPolygon(center, radius);
 		}
 
 	private void DrawCircleAsPolygon(GlobePoint center, Distance radius)

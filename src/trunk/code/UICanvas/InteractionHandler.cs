@@ -46,7 +46,7 @@ namespace Torrimex.Navsuite.UICanvas
         /// <summary>
         /// 
         /// </summary>
-        public string TypeName
+        public virtual string TypeName
         {
             get { return "InteractionHandler"; }
         }

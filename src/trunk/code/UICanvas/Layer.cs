@@ -126,7 +126,6 @@ namespace Torrimex.Navsuite.UICanvas
                         try
                         {
                             shape.Draw(g);
-                            index++;
                         }
                         catch (OverflowException)
                         {
@@ -141,6 +140,7 @@ namespace Torrimex.Navsuite.UICanvas
                             if (_DrawingError == null)
                                 _DrawingError = new DrawingError(index, ex);
                         }
+                        index++;
                     }
                 }
             }
@@ -194,7 +194,7 @@ namespace Torrimex.Navsuite.UICanvas
             //	We iterate in reverse order, in order to safely handle the deletion itself.
             for (int index = Count; index-- > 0; )
             {
-                if (type.IsAssignableFrom(_Shapes[index].GetType())) _Shapes.RemoveAt(index);
+                if (type.IsAssignableFrom(_Shapes[index].GetType())) Remove((IShape)_Shapes[index]);
             }
         }
 

@@ -33,7 +33,8 @@ namespace Torrimex.Navsuite.UICanvas
 
 		public static void FullMouse()
 		{
-			if (AppSettingsHelper.IgnoreOP30 == false)
+			// A mapping file that failed to load at start leaves its mapping null
+			if (AppSettingsHelper.IgnoreOP30 == false && _OP30AsFullMouse != null)
 			{
 				_OP30AsFullMouse.UseThisMapping();
 			}

@@ -12,7 +12,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 		{
 		}
 
-		public string TypeName
+		public override string TypeName
 		{
 			get { return "DefaultInteractionHandler"; }
 		}

@@ -19,7 +19,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 		private IShape[] _MovingShapes;
 
         private Cursor _Cursor;
-        public string TypeName
+        public override string TypeName
         {
             get { return "PolylineIH"; }
         }

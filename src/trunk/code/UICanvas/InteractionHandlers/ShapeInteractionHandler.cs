@@ -33,7 +33,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
         #endregion
 
         #region Constructor, destructor
-        public string TypeName
+        public override string TypeName
         {
             get { return "ShapeInteractionHandler"; }
         }
