@@ -49,7 +49,7 @@ namespace Torrimex.Navsuite.UICanvas
 			{
 				try
 				{
-                    bool ignoreOP30 = AppSettingsHelper.IgnoreOP30 == false;
+                    bool useOP30 = AppSettingsHelper.IgnoreOP30 == false;
 
 					switch (value)
 					{
@@ -60,7 +60,7 @@ namespace Torrimex.Navsuite.UICanvas
 							if (_OP30Mapping == OP30MappingEnum.Keyboard)
 								return;
 
-                            if (ignoreOP30)
+                            if (useOP30)
 							_OP30AsKeyboard.UseThisMapping();
 
 							break;
@@ -69,7 +69,7 @@ namespace Torrimex.Navsuite.UICanvas
 							if (_OP30Mapping == OP30MappingEnum.FullMouse)
 								return;
 
-							if (ignoreOP30)
+							if (useOP30)
 								_OP30AsFullMouse.UseThisMapping();
 							break;
 
@@ -77,7 +77,7 @@ namespace Torrimex.Navsuite.UICanvas
 							if (_OP30Mapping == OP30MappingEnum.Mouse)
 								return;
 
-                            if (ignoreOP30)
+                            if (useOP30)
 								_OP30AsMouse.UseThisMapping();
 							break;
 					}
