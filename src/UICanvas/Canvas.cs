@@ -128,9 +128,9 @@ public class Canvas : System.Windows.Forms.UserControl
 
 	protected virtual void InitToolSets()
 		{
-		int[] nags= new int[0];
-		_PenSet= new PenSet(nags);
-		_BrushSet= new BrushSet(nags);
+		int[] colorIDs= new int[0];
+		_PenSet= new PenSet(colorIDs);
+		_BrushSet= new BrushSet(colorIDs);
 		SetPalette();
 		}
 
