@@ -302,10 +302,9 @@ public class Canvas : System.Windows.Forms.UserControl
 
 	protected void DrawLayers(IGlobeContext g)
 		{
-		Layer.DrawingError err;
 		foreach( Layer layer in GetLayers() )
 			{
-			err= layer.Draw(g);
+			layer.Draw(g);
 			}
 		}
 

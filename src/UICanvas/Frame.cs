@@ -354,7 +354,7 @@ namespace Torrimex.Navsuite.UICanvas
 			{
 				Point tl = TopLeft;
 				Point br = BottomRight;
-				FrameFinishedEventArgs ea = new FrameFinishedEventArgs(tl.X, TopLeft.Y, br.X, br.Y);
+				FrameFinishedEventArgs ea = new FrameFinishedEventArgs(tl.X, tl.Y, br.X, br.Y);
 				FrameFinished(this, ea);
 			}
 		}

@@ -151,9 +151,8 @@ public abstract class GdiContext: IGlobeContext, IGraphicsSettings
 
 	public void DrawCross(Point center, int size, bool x)
 		{
-		Point p= center;
-		int x0= p.X;
-		int y0= p.Y;
+		int x0= center.X;
+		int y0= center.Y;
 		if( x )
 			{
 			_Gdi.DrawLine(Pen, x0-size, y0-size, x0+size, y0+size);
@@ -173,8 +172,7 @@ public abstract class GdiContext: IGlobeContext, IGraphicsSettings
 
 	public void DrawCircle(Point center, int radiusPixels)
 		{
-		Point dim= center;
-		Rectangle rect= new Rectangle(dim, Size.Empty);
+		Rectangle rect= new Rectangle(center, Size.Empty);
 		rect.Inflate(radiusPixels, radiusPixels);
 
 		if( Brush != null )
@@ -201,8 +199,6 @@ public abstract class GdiContext: IGlobeContext, IGraphicsSettings
 		{
 		if( Curve == Curve.RhumbLine || radius.InNM < _DistortionLimit )
 			{
-			IGlobeCalc geo= GlobeCalc.Instance(Curve.NationalGrid);
-
 			Point centerPix= this.ToDev(center);
 			Point circlePix= this.ToDev(pointOnCircle);
 

@@ -62,10 +62,9 @@ namespace Torrimex.Navsuite.UICanvas
 		private Palette(int[] colors)
 		{
 			_Colors = new Color[colors.Length];
-			for (int i = colors.Length, ptr = 0; --i >= 0; ++ptr )
+			for (int i = 0; i < colors.Length; ++i )
 			{
-				ref Color color = ref _Colors[ptr];
-				color = Color.FromArgb(colors[ptr]);
+				_Colors[i] = Color.FromArgb(colors[i]);
 			}
 		}
 

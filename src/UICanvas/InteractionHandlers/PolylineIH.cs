@@ -104,8 +104,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
                     if (_Polyline.Count > 0)
 					{
                         IPosition first = _Polyline[0];
-						GlobePoint p = first.Position;
-						if (p.ExactlyEquals(pos))
+						if (first.Position.ExactlyEquals(pos))
 							return null;
 					}
 					_Polyline.Prepend(result);
@@ -141,7 +140,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 		{
 			for (int i = 0; i < _Polyline.Count; i++)
 			{
-				if ((object)_Polyline[i] == shape)
+				if (_Polyline[i] == shape)
 					return true;
 			}
 			return false;

@@ -210,7 +210,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
 
 					if (_ClickHold)
 					{
-						_ClickTimer.Start(new Point(ev.X, ev.Y));
+						_ClickTimer.Start(pt);
 					}
 					else
 					{
@@ -296,7 +296,7 @@ namespace Torrimex.Navsuite.UICanvas.InteractionHandlers
                 Point pt = new Point(ev.X, ev.Y);
 				if (ev.Button == MouseButtons.Left)
 				{
-					if (!_ClickTimer.InRadius(new Point(ev.X, ev.Y)) && MovingShape == null)
+					if (!_ClickTimer.InRadius(pt) && MovingShape == null)
 					{
 						MovingShape = _SelectedShape;
 						if (_SelectedShape != null)
