@@ -9,7 +9,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
     public class CanvasTests
     {
         [Fact]
-        public void Job14_ZoomFrame()
+        public void ZoomFrame()
         {
             ChartCanvas canvas = Harness.Chart(400, 200, Harness.Here);
             GlobePoint frameCenter = canvas.GetContext().ToGlobe(new Point(200, 75));
@@ -120,7 +120,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job15_ViewSettingAndUpdateCycle()
+        public void ViewSettingAndUpdateCycle()
         {
             ChartCanvas.CreatePalette();
             UpdatingCanvas canvas = new UpdatingCanvas();
@@ -185,7 +185,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job19_Diagnostics()
+        public void Diagnostics()
         {
             using (ExampleForm form = Harness.Open(Torrimex.Navsuite.UICanvas.InteractionHandlers.PolylineEditMode.None))
             {
@@ -206,7 +206,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job21_ClippingAndFitting()
+        public void ClippingAndFitting()
         {
             Clipper clipper = new Clipper(0, 0, 100, 50);
             Point p0 = new Point(-50, 25);

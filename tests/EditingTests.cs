@@ -61,7 +61,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job12_SelectMoveAndDropShapes()
+        public void SelectMoveAndDropShapes()
         {
             Canvas canvas;
             RecordingShape a, b, c;
@@ -128,7 +128,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job13_PolylineEditing()
+        public void PolylineEditing()
         {
             using (ExampleForm form = Harness.Open(PolylineEditMode.Append))
             {

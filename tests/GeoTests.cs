@@ -28,7 +28,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job05_SmallAreaProjection()
+        public void SmallAreaProjection()
         {
             GdiSmallAreaContext context = Context(new Bitmap(400, 300), null);
             IGlobeCalc grid = GlobeCalc.Instance(Curve.NationalGrid);
@@ -50,7 +50,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job06_GdiDrawing()
+        public void GdiDrawing()
         {
             ChartCanvas canvas = Harness.Chart(400, 300, Harness.Here);
             Bitmap bitmap = new Bitmap(400, 300);
@@ -125,7 +125,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job07_OrientationRings()
+        public void OrientationRings()
         {
             Bitmap bitmap = new Bitmap(400, 300);
             GdiSmallAreaContext g = Context(bitmap, null);
@@ -143,7 +143,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job08_PolylineHelpers()
+        public void PolylineHelpers()
         {
             Route route = new Route();
             route.Append(route.Create(new GlobePoint(0, 0)));

@@ -18,7 +18,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job01_LayerStore()
+        public void LayerStore()
         {
             Canvas canvas = new Canvas();
             canvas.Add(new Layer("a"));
@@ -77,7 +77,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job02_ShapesInALayer()
+        public void ShapesInALayer()
         {
             IList log = new ArrayList();
             Layer layer = new Layer("shapes");
@@ -122,7 +122,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job03_Painting()
+        public void Painting()
         {
             IList log = new ArrayList();
             ChartCanvas canvas = Harness.Chart(50, 50, Harness.Here);
@@ -150,7 +150,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job04_FindingShapes()
+        public void FindingShapes()
         {
             ChartCanvas canvas = Harness.Chart(200, 200, Harness.Here);
             GlobePoint near = canvas.GetContext().ToGlobe(new Point(103, 100));
@@ -215,7 +215,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job20_VirtualShapes()
+        public void VirtualShapes()
         {
             Mediator mediator = new Mediator();
             Buoy buoy = new Buoy(mediator);

@@ -23,7 +23,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job16_Palettes()
+        public void Palettes()
         {
             Palette.Create("Night", new int[] { Color.Black.ToArgb(), Color.Red.ToArgb() });
             Palette.Create("Dawn", new int[] { Color.White.ToArgb(), Color.Blue.ToArgb() });
@@ -70,7 +70,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job17_Cursors()
+        public void Cursors()
         {
             CursorManager cursors = CursorManager.Instance;
             Assert.Equal(CursorType.Free, cursors.CursorType);
@@ -103,7 +103,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job18_OP30KeypadMapping()
+        public void OP30KeypadMapping()
         {
             OP30.OP30Mapping = OP30MappingEnum.Mouse;
             Assert.Equal("MouseMap.xml", Active());

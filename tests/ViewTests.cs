@@ -59,7 +59,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job09_ViewStack()
+        public void ViewStack()
         {
             ChartCanvas canvas = Harness.Chart(100, 100, GlobePoint.Zero);
             ViewHandler views = new ViewHandler(canvas);
@@ -91,7 +91,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job10_MouseDispatch()
+        public void MouseDispatch()
         {
             using (ExampleForm form = Harness.Open(PolylineEditMode.None))
             {
@@ -153,7 +153,7 @@ namespace Torrimex.Navsuite.UICanvas.Tests
         }
 
         [Fact]
-        public void Job11_CascadingHandlers()
+        public void CascadingHandlers()
         {
             IList log = new ArrayList();
             Recorder first = new Recorder("first", log, false);
